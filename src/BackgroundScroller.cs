@@ -67,8 +67,8 @@ public class BackgroundScroller : MonoBehaviour
     }
 
     /// <summary>
-    /// Eases the three transforms to their targets over 0.1 seconds; only backgroundMaterial is
-    /// snapped to its exact target at the end.
+    /// Eases the three transforms to their targets over 0.1 seconds; each is snapped to its exact
+    /// target at the end.
     /// </summary>
     private IEnumerator LerpToPosition()
     {
@@ -91,6 +91,8 @@ public class BackgroundScroller : MonoBehaviour
 
         // Setze die Endposition, falls durch Rundungsfehler oder andere Probleme noch nicht exakt
         backgroundMaterial.position = targetPosition;
+        Factory1.position = targetPositionFactory1;
+        Factory2.position = targetPositionFactory2;
     }
 
     void Update()

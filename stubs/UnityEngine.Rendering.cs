@@ -1,0 +1,17 @@
+// Stand-in for Unity's UnityEngine.Rendering: the stencil and depth compare functions, with the
+// numbers Unity documents for them.
+namespace UnityEngine.Rendering
+{
+    public enum CompareFunction
+    {
+        Disabled = 0,
+        Never = 1,
+        Less = 2,
+        Equal = 3,
+        LessEqual = 4,
+        Greater = 5,
+        NotEqual = 6,
+        GreaterEqual = 7,
+        Always = 8
+    }
+}
