@@ -71,15 +71,15 @@ public class Scene
         scene.factory2 = Child(null, "Factory2", new Vector3(4f, -2f, 4f)).transform;
         Serialize(scroller, ("backgroundMaterial", scene.background), ("Factory1", scene.factory1), ("Factory2", scene.factory2));
 
-        GameObject time = Child(null, "Time", new Vector3(0f, 0f, 0f));
+        GameObject time = new GameObject("Time");
         time.SetActive(false);
         scene.timeText = Child(time.transform, "Time Text", new Vector3(0f, 0f, 0f)).AddComponent<TextMeshProUGUI>();
         scene.timeText.text = "00:00";
-        GameObject score = Child(null, "Score", new Vector3(0f, 0f, 0f));
+        GameObject score = new GameObject("Score");
         score.SetActive(false);
         scene.scoreText = Child(score.transform, "Score Text", new Vector3(0f, 0f, 0f)).AddComponent<TextMeshProUGUI>();
         scene.scoreText.text = "0";
-        GameObject collectablesHud = Child(null, "Collectables", new Vector3(0f, 0f, 0f));
+        GameObject collectablesHud = new GameObject("Collectables");
         collectablesHud.SetActive(false);
         scene.slots = new Transform[3];
         for (int i = 0; i < scene.slots.Length; i++)
@@ -104,7 +104,7 @@ public class Scene
         scene.hand.gameObject.layer = LayerMask.NameToLayer("Collector");
         scene.hand.gameObject.AddComponent<Collector>();
         scene.hand.gameObject.AddComponent<Collider2D>().radius = 1f;
-        scene.character.cursor = Child(null, "Cursor", new Vector3(0f, 0f, 0f)).transform;
+        scene.character.cursor = new GameObject("Cursor").transform;
         scene.character.targetEndMousePosition = new Vector2(2f, -2f);
         scene.wig = Worn(body.transform, "Wig");
         scene.glasses = Worn(body.transform, "Glasses");
