@@ -57,11 +57,10 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Moves by its velocity each frame; no gravity, collisions or spin.
+    /// Moves by its velocity each frame; a mass of 1, no gravity, collisions or spin.
     /// </summary>
     public class Rigidbody2D : Component
     {
-        public float mass = 1f;
         public Vector2 velocity;
 
         /// <summary>
@@ -69,7 +68,7 @@ namespace UnityEngine
         /// </summary>
         public void AddForceAtPosition(Vector2 force, Vector2 position)
         {
-            velocity = velocity + force * (0.02f / mass);
+            velocity = velocity + force * 0.02f;
         }
     }
 

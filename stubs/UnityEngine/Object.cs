@@ -44,7 +44,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Clones the object with its components and children at the root, in play. Fields that
-        /// pointed into the original point into the clone. The rotation is always identity here.
+        /// pointed into the original point into the clone. The rotation is not read: the clone keeps
+        /// the original's turn.
         /// </summary>
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
