@@ -12,6 +12,8 @@ public class AudioManager : MonoBehaviour
 
     private readonly List<AudioSource> activeAudioSources = new List<AudioSource>(); // Verweise auf aktive AudioSources
 
+    private readonly List<AudioSource> temporaryAudioSources = new List<AudioSource>(); // Von PlaySound(AudioClip) erstellte AudioSources
+
     /// <summary>
     /// Keeps one instance across scene loads; duplicates destroy their whole GameObject.
     /// </summary>
@@ -54,6 +56,11 @@ public class AudioManager : MonoBehaviour
         try
         {
             audioSource.Play();
+            // A source that is already listed is restarted; its coroutine still removes it.
+            if (activeAudioSources.Contains(audioSource))
+            {
+                return true;
+            }
             activeAudioSources.Add(audioSource);
 
             // Optional: Entferne die AudioSource nach dem Abschluss
@@ -69,8 +76,8 @@ public class AudioManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds a temporary AudioSource to this GameObject; if the limit is reached it is never
-    /// removed.
+    /// Adds a temporary AudioSource to this GameObject; it is destroyed once it has played, or at
+    /// once if it is refused.
     /// </summary>
     public bool PlaySound(AudioClip clip)
     {
@@ -83,7 +90,15 @@ public class AudioManager : MonoBehaviour
         // Erstelle eine temporäre AudioSource
         AudioSource audioSource = gameObject.AddComponent<AudioSource>();
         audioSource.clip = clip;
-        return PlaySound(audioSource);
+        temporaryAudioSources.Add(audioSource);
+        if (PlaySound(audioSource))
+        {
+            return true;
+        }
+
+        temporaryAudioSources.Remove(audioSource);
+        Destroy(audioSource);
+        return false;
     }
 
     private IEnumerator RemoveAfterPlaying(AudioSource audioSource)
@@ -104,7 +119,10 @@ public class AudioManager : MonoBehaviour
         }
 
         // Zerstöre die AudioSource, wenn sie temporär war
-        Destroy(audioSource);
+        if (temporaryAudioSources.Remove(audioSource))
+        {
+            Destroy(audioSource);
+        }
     }
 
     private void CleanupActiveAudioSources()

@@ -228,4 +228,10 @@ public class EndScene : MonoBehaviour
     {
         Application.Quit();
     }
+
+    private void OnDestroy()
+    {
+        // The event is static, so without this the destroyed end scene would still be called.
+        GameManager.OnGameEnd -= EndGame;
+    }
 }

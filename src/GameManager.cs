@@ -150,4 +150,10 @@ public class GameManager : MonoBehaviour
             OnGameEnd?.Invoke();
         }
     }
+
+    private void OnDestroy()
+    {
+        // The event is static, so without this the destroyed manager would still count catches.
+        ScoreManager.OnCollectConsumerable -= AddConsumerable;
+    }
 }

@@ -113,6 +113,11 @@ public class ObjectSpawner : MonoBehaviour
             
             // spawn common
             nextObjectIndex = UnityEngine.Random.Range(0, commonObjects.Count);
+            // With no good of the rolled rarity, the good at index 0 spawns as it stands.
+            if (commonObjects.Count == 0)
+            {
+                return;
+            }
             // The same random index is used in the rarity list and in objectsToSpawn, so that list
             // must be at least as long as each rarity list.
             objectsToSpawn[nextObjectIndex] = commonObjects[nextObjectIndex];
@@ -122,6 +127,10 @@ public class ObjectSpawner : MonoBehaviour
             
             // spawn uncommon
             nextObjectIndex = UnityEngine.Random.Range(0, uncommonObjects.Count);
+            if (uncommonObjects.Count == 0)
+            {
+                return;
+            }
             objectsToSpawn[nextObjectIndex] = uncommonObjects[nextObjectIndex];
         }
         else if (randomValue < (commonProbability + uncommonProbability + rareProbability))
@@ -129,6 +138,10 @@ public class ObjectSpawner : MonoBehaviour
             
             // spawn rare
             nextObjectIndex = UnityEngine.Random.Range(0, rareObjects.Count);
+            if (rareObjects.Count == 0)
+            {
+                return;
+            }
             objectsToSpawn[nextObjectIndex] = rareObjects[nextObjectIndex];
         }
         else
@@ -136,6 +149,10 @@ public class ObjectSpawner : MonoBehaviour
             
             // spawn exotic
             nextObjectIndex = UnityEngine.Random.Range(0, exoticObjects.Count);
+            if (exoticObjects.Count == 0)
+            {
+                return;
+            }
             objectsToSpawn[nextObjectIndex] = exoticObjects[nextObjectIndex];
         }
     }
@@ -221,6 +238,14 @@ public class ObjectSpawner : MonoBehaviour
     void StopSpawning()
     {
         startSpawning = false;
+    }
+
+    private void OnDestroy()
+    {
+        // The events are static, so without this the destroyed spawner would still be called.
+        ScoreManager.OnCollectConsumerable -= AddConsumerable;
+        GameManager.OnStartGame -= StartSpawning;
+        GameManager.OnGameEnd -= StopSpawning;
     }
 
     /// <summary>

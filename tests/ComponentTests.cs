@@ -23,10 +23,17 @@ public class ComponentTests
         Assert.False(manager.PlaySound(clip));
         Assert.False(manager.PlaySound((AudioClip)null));
 
-        // The five finished sources are gone; the refused one was never played and stays.
+        // The five finished sources are gone, and so is the refused one.
         Scene.Wait(1.1f);
-        Assert.Single(manager.GetComponentsInChildren<AudioSource>());
+        Assert.Empty(manager.GetComponentsInChildren<AudioSource>());
         Assert.True(manager.PlaySound(clip));
+
+        // A scene source that the caller owns is kept once it has played.
+        AudioSource music = new GameObject("Music").AddComponent<AudioSource>();
+        music.clip = clip;
+        Assert.True(manager.PlaySound(music));
+        Scene.Wait(1.1f);
+        Assert.False(music == null);
 
         GameObject duplicate = new GameObject("AudioManager");
         duplicate.AddComponent<AudioManager>();
