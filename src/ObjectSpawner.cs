@@ -96,7 +96,7 @@ public class ObjectSpawner : MonoBehaviour
         spawnPosition.x = UnityEngine.Random.Range(-playFieldWidth / 2, playFieldWidth / 2);
         spawnPosition.y = 5.5f;
 
-        GameObject spawnedObject = Instantiate(objectsToSpawn[nextObjectIndex], spawnPosition, Quaternion.identity);
+        Instantiate(objectsToSpawn[nextObjectIndex], spawnPosition, Quaternion.identity);
 
         SelectNextObject();
     }
@@ -184,7 +184,7 @@ public class ObjectSpawner : MonoBehaviour
         spawnPosition.x = UnityEngine.Random.Range(-((playFieldWidth / 2) -1), ((playFieldWidth / 2) - 1));
         spawnPosition.y = 5.5f;
 
-        GameObject spawnedObject = Instantiate(collectibalesToSpawn[nextCollectableIndex], spawnPosition, Quaternion.identity);
+        Instantiate(collectibalesToSpawn[nextCollectableIndex], spawnPosition, Quaternion.identity);
 
         nextCollectableIndex++;
     }
